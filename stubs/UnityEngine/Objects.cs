@@ -335,7 +335,7 @@ namespace UnityEngine
         // Sets a field as Unity's scene loading does for a serialized one
         public static T Set<T>(this T target, string field, object value) where T : Object
         {
-            FieldInfo info = target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+            FieldInfo info = target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             info.SetValue(target, info.FieldType.IsPrimitive ? Convert.ChangeType(value, info.FieldType) : value);
             return target;
         }
