@@ -52,14 +52,11 @@ namespace UnityEngine
             // References to objects inside the cloned hierarchy point at the clones
             foreach (Component component in clones.Values.OfType<Component>())
             {
-                for (Type type = component.GetType(); type != typeof(Object); type = type.BaseType)
+                foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 {
-                    foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (field.GetValue(component) is Object value && clones.TryGetValue(value, out Object clone))
                     {
-                        if (field.GetValue(component) is Object value && clones.TryGetValue(value, out Object clone))
-                        {
-                            field.SetValue(component, clone);
-                        }
+                        field.SetValue(component, clone);
                     }
                 }
             }
