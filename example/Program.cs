@@ -101,7 +101,8 @@ public static class Program
             }
             foreach (GameObject obj in new[] { "Enemy", "Health", "Enemy Bullet" }.SelectMany(GameObject.FindGameObjectsWithTag))
             {
-                text += $" {obj.name}{At(obj.transform.position)}" + (obj.CompareTag("Health") ? $"a={obj.GetComponent<SpriteRenderer>().color.a:0.00}" : "");
+                text += $" {obj.name}{At(obj.transform.position)}" + (obj.CompareTag("Health") ? $"a={obj.GetComponent<SpriteRenderer>().color.a:0.00}" : "")
+                    + (obj.CompareTag("Enemy") ? $"facing={obj.transform.rotation.eulerAngles.z:0}" : "");
             }
         }
         return text + $" digits={string.Join(",", Scenes.digits.Select(d => d.sprite?.name))} star={OnOff(Scenes.star.enabled)}";

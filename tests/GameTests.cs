@@ -182,7 +182,11 @@ public class GameTests
         GameObject far = Place(Scenes.basicEnemy, 0, -20, 180);
         GameObject blind = Place(Scenes.basicEnemy, 0, 5, 0);
         blind.GetComponent<EnemyMeleeScript>().Set("enemyFov", 90);
-        Hold(50);
+        GameObject turned = Place(Scenes.basicEnemy, -6, 0, 180);
+        PlayerLoop.Step(Frame);
+        Assert.InRange(turned.transform.rotation.eulerAngles.z, 181, 183); // turns from its own heading
+        Object.Destroy(turned);
+        Hold(49);
         Vector3 toPlayer = Scenes.player.transform.position - near.transform.position;
         Assert.InRange(Mathf.DeltaAngle(Mathf.Atan2(toPlayer.y, toPlayer.x) * Mathf.Rad2Deg - 90, near.transform.rotation.eulerAngles.z), -10, 10);
         Assert.InRange(Vector3.Distance(near.transform.position, Scenes.player.transform.position), 1, 4);
@@ -195,6 +199,10 @@ public class GameTests
     public void TurretFiresBulletsThatLeaveItFlyAndBreakOnAHitOrAfterTenSeconds()
     {
         StartGame();
+        GameObject turned = Place(Scenes.turretEnemy, 6, 0, 180);
+        PlayerLoop.Step(Frame);
+        Assert.InRange(turned.transform.rotation.eulerAngles.z, 177, 179); // turns from its own heading
+        Object.Destroy(turned);
         GameObject turret = Place(Scenes.turretEnemy, 0, -4, 0);
         GameObject bullet = null;
         for (int i = 0; i < 150 && bullet == null; i++)

@@ -90,8 +90,8 @@ public class EnemyMeleeScript : MonoBehaviour
 
         if(Mathf.Abs(calculatedAngle) < enemyFov) //If inside field of view
         {
+            targetZRotation = transform.rotation.eulerAngles.z - (Mathf.Sign(calculatedAngle) * (enemyRotateSpeed * Time.deltaTime)); 
             transform.rotation = Quaternion.Euler(0, 0, targetZRotation); //Change enemy rotation
-            targetZRotation -= (Mathf.Sign(calculatedAngle) * (enemyRotateSpeed * Time.deltaTime)); 
         }
     }
 

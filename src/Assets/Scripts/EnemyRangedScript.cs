@@ -99,8 +99,8 @@ public class EnemyRangedScript : MonoBehaviour
         if (Mathf.Abs(calculatedAngle) < enemyFov)
         {
             bulletTimer += Time.deltaTime;
+            targetZRotation = transform.rotation.eulerAngles.z - (Mathf.Sign(calculatedAngle) * (enemyRotateSpeed * Time.deltaTime));
             transform.rotation = Quaternion.Euler(0, 0, targetZRotation);
-            targetZRotation -= (Mathf.Sign(calculatedAngle) * (enemyRotateSpeed * Time.deltaTime));
         }
     }
 
