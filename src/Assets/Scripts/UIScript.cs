@@ -23,7 +23,7 @@ public class UIScript : MonoBehaviour
     public void StartButton()
     {
         SettingsScript.gameTimer = 0;
-        UnityEngine.SceneManagement.SceneManager.LoadScene("MainGame");
+        SceneManager.LoadScene("MainGame");
     }
 
     public void ExitButton()
@@ -33,7 +33,7 @@ public class UIScript : MonoBehaviour
 
     public void RetryButton()
     {
-        UnityEngine.SceneManagement.SceneManager.LoadScene("StartMenu");
+        SceneManager.LoadScene("StartMenu");
     }
 
     public void TeleportLocatorButton()
